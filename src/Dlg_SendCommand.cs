@@ -124,9 +124,7 @@ namespace ModbusMasterSimulation
                         return false;
                     }
                     cfg_settings.Send_Type = 0;
-                    // Convert.ToInt16 overflows above 32767 even though the check allows up to
-                    // 65535, so 40000 passes the check and then throws here.
-                    cfg_settings.RepeatCnt = Convert.ToInt16(txt_repeat_cnt.Text);
+                    cfg_settings.RepeatCnt = Convert.ToInt32(txt_repeat_cnt.Text);
                 }
                 else
                     cfg_settings.Send_Type = 1;
@@ -136,9 +134,7 @@ namespace ModbusMasterSimulation
                     myMsgBox.ShowDialog();
                     return false;
                 }
-                // The same Int16 limit applies to the interval. A value such as 50000 passes the
-                // check and then throws.
-                cfg_settings.IntervalTime = Convert.ToInt16(txt_itv.Text);
+                cfg_settings.IntervalTime = Convert.ToInt32(txt_itv.Text);
                 if (!myGeneral.check_directory(txtBox_dir.Text))
                 {
                     myMsgBox.show_msg("Log Files Directory not exists\r\n");

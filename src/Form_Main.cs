@@ -182,6 +182,11 @@ namespace ModbusMasterSimulation
                     else
                         Close();
                 }
+                else if (type == (int)UI_TYPE.SHOW_MSG_BOX)
+                {
+                    myMsgBox.show_msg((string)argv);
+                    myMsgBox.ShowDialog();
+                }
                 else if (type == (int)UI_TYPE.SYS_CLOSE)
                 {
                     Close();

@@ -315,13 +315,11 @@ namespace ModbusMasterSimulation
                 }
                 else if (tips_str.Equals("[RepeatCnt]:"))
                 {
-                    // Convert.ToInt16 throws OverflowException above 32767 even though the
-                    // property is Int32.
-                    this.RepeatCnt = Convert.ToInt16(data_str);
+                    this.RepeatCnt = Convert.ToInt32(data_str);
                 }
                 else if (tips_str.Equals("[IntervalTime]:"))
                 {
-                    this.IntervalTime = Convert.ToInt16(data_str);
+                    this.IntervalTime = Convert.ToInt32(data_str);
                 }
                 else if (tips_str.Equals("[LogDir]:"))
                 {

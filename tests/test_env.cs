@@ -87,11 +87,11 @@ static class ui
     }
 
     /// <summary>Clicks a button on its form's thread and answers the message it shows.</summary>
-    public static string click_for_msg(Form form, string button, DialogResult answer = DialogResult.OK)
+    public static string click_for_msg(Form form, string button, DialogResult answer = DialogResult.OK, int timeout_ms = 5000)
     {
         var btn = (Button)form.Controls.Find(button, true)[0];
         IAsyncResult done = form.BeginInvoke((Action)(() => btn.PerformClick()));
-        string text = answer_msg(answer, 5000);
+        string text = answer_msg(answer, timeout_ms);
         form.EndInvoke(done);
         return text;
     }
