@@ -70,6 +70,7 @@ public class cfg_dialog_tests
             Dlg_MasterCfg dlg = ui.find<Dlg_MasterCfg>();
             Assert.NotNull(dlg);
             Assert.Equal("Modbus Master Configure", (string)dlg.Invoke((System.Func<string>)(() => dlg.Text)));
+            Assert.True(ui.wait_for(() => ui.text_of(dlg, "txt_cmd") != ""));
             Assert.Equal("01 0000 0008", ui.text_of(dlg, "txt_cmd").Trim());
             Assert.Equal("127.0.0.1", ui.text_of(dlg, "txt_rip"));
             Assert.Equal("502", ui.text_of(dlg, "txt_rport"));
@@ -104,7 +105,7 @@ public class cfg_dialog_tests
             ui.set(dlg, "txt_rport", "65536");
             Assert.Equal("Invalided Remote Port\r\n", ui.click_for_msg(dlg, "btn_next"));
             ui.set(dlg, "txt_rport", "1502");
-            Assert.Null(ui.click_for_msg(dlg, "btn_next", DialogResult.OK, 1000));
+            ui.click(dlg, "btn_next");
 
             Assert.Equal(DialogResult.OK, dlg.DialogResult);
             Assert.Equal("02 0000 0004", cfg.modbus_data.PDU_Command);
@@ -132,7 +133,7 @@ public class cfg_dialog_tests
             Assert.Equal("Log Files Directory not exists\r\n", ui.click_for_msg(dlg, "btn_start"));
             ui.set(dlg, "txtBox_dir", dir.path);
             dlg.Invoke((System.Action)(() => ((CheckBox)dlg.Controls.Find("ckBox_data", true)[0]).Checked = false));
-            Assert.Null(ui.click_for_msg(dlg, "btn_start", DialogResult.OK, 1000));
+            ui.click(dlg, "btn_start");
             Assert.Equal(DialogResult.OK, dlg.DialogResult);
             ui.run(() => dlg.Close());
 

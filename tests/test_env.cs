@@ -96,10 +96,10 @@ static class ui
         return text;
     }
 
+    /// <summary>Clicks a button that should show no message; one that comes is answered and fails.</summary>
     public static void click(Form form, string button)
     {
-        var btn = (Button)form.Controls.Find(button, true)[0];
-        form.Invoke((Action)(() => btn.PerformClick()));
+        Assert.Null(click_for_msg(form, button, DialogResult.OK, 500));
     }
 
     public static bool wait_for(Func<bool> done, int timeout_ms = 15000)
