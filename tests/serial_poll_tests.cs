@@ -14,8 +14,7 @@ public class serial_poll_tests
         using (var dir = new work_dir())
         using (var s = slave.serial(mode))
         {
-            cfg_data cfg = poll_run.settings(dir.path, protocol, "01 0000 0008");
-            cfg.modbus_data.PortName = s.port_name;
+            cfg_data cfg = poll_run.settings(dir.path, protocol, "01 0000 0008", s.port_name);
             var run = new poll_run(cfg);
             run.start();
             Assert.True(run.wait_replies(2));
@@ -36,8 +35,7 @@ public class serial_poll_tests
         using (var far = new SerialPort(s.slave_end, 9600))
         {
             far.Open();
-            cfg_data cfg = poll_run.settings(dir.path, protocol, "01 0000 0008");
-            cfg.modbus_data.PortName = s.port_name;
+            cfg_data cfg = poll_run.settings(dir.path, protocol, "01 0000 0008", s.port_name);
             cfg.modbus_data.MB_Addr_Qty = 2;
             cfg.Send_Type = (int)cfg_data.SEND_MODE.SEND_REPEAT;
             var run = new poll_run(cfg);
@@ -63,8 +61,7 @@ public class serial_poll_tests
     {
         using (var dir = new work_dir())
         {
-            cfg_data cfg = poll_run.settings(dir.path, 1, "01 0000 0008");
-            cfg.modbus_data.PortName = dir.file("COM9");
+            cfg_data cfg = poll_run.settings(dir.path, 1, "01 0000 0008", dir.file("COM9"));
             var run = new poll_run(cfg);
             run.start();
             Assert.Equal("Open " + cfg.modbus_data.PortName + " Failed", ui.answer_msg());

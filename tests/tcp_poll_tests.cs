@@ -14,8 +14,7 @@ public class tcp_poll_tests
         using (var dir = new work_dir())
         using (var s = slave.tcp())
         {
-            cfg_data cfg = poll_run.settings(dir.path, 0, pdu);
-            cfg.modbus_data.RemotePort = s.port.ToString();
+            cfg_data cfg = poll_run.settings(dir.path, 0, pdu, s.port.ToString());
             var run = new poll_run(cfg);
             run.start();
             Assert.True(run.wait_replies(2));
@@ -33,8 +32,7 @@ public class tcp_poll_tests
         using (var dir = new work_dir())
         using (var s = slave.tcp())
         {
-            cfg_data cfg = poll_run.settings(dir.path, 0, "02 0000 0004");
-            cfg.modbus_data.RemotePort = s.port.ToString();
+            cfg_data cfg = poll_run.settings(dir.path, 0, "02 0000 0004", s.port.ToString());
             cfg.Send_Type = (int)cfg_data.SEND_MODE.SEND_REPEAT;
             cfg.RepeatCnt = 3;
             var run = new poll_run(cfg);
@@ -55,8 +53,7 @@ public class tcp_poll_tests
         using (var dir = new work_dir())
         using (var s = slave.tcp())
         {
-            cfg_data cfg = poll_run.settings(dir.path, 0, "01 0000 0008");
-            cfg.modbus_data.RemotePort = s.port.ToString();
+            cfg_data cfg = poll_run.settings(dir.path, 0, "01 0000 0008", s.port.ToString());
             var run = new poll_run(cfg);
             run.start();
             Assert.True(run.wait_replies(1));
@@ -74,8 +71,7 @@ public class tcp_poll_tests
         using (var dir = new work_dir())
         using (var s = slave.tcp())
         {
-            cfg_data cfg = poll_run.settings(dir.path, 0, "01 0000 0008");
-            cfg.modbus_data.RemotePort = s.port.ToString();
+            cfg_data cfg = poll_run.settings(dir.path, 0, "01 0000 0008", s.port.ToString());
             var run = new poll_run(cfg);
             run.start();
             Assert.True(run.wait_replies(1));
@@ -105,8 +101,7 @@ public class tcp_poll_tests
             int port;
             using (var s = slave.tcp())
                 port = s.port;
-            cfg_data cfg = poll_run.settings(dir.path, 0, "01 0000 0008");
-            cfg.modbus_data.RemotePort = port.ToString();
+            cfg_data cfg = poll_run.settings(dir.path, 0, "01 0000 0008", port.ToString());
             var run = new poll_run(cfg);
             run.start();
             Assert.Equal("Connect to\r\n127.0.0.1@" + port + " Failed", ui.answer_msg());
@@ -121,8 +116,7 @@ public class tcp_poll_tests
         using (var dir = new work_dir())
         {
             var s = slave.tcp();
-            cfg_data cfg = poll_run.settings(dir.path, 0, "01 0000 0008");
-            cfg.modbus_data.RemotePort = s.port.ToString();
+            cfg_data cfg = poll_run.settings(dir.path, 0, "01 0000 0008", s.port.ToString());
             var run = new poll_run(cfg);
             run.start();
             Assert.True(run.wait_replies(1));

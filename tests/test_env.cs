@@ -248,11 +248,14 @@ class poll_run
         Assert.True(ui.wait_for(() => stopped), "the run did not finish");
     }
 
-    public static cfg_data settings(string log_dir, int protocol, string pdu)
+    /// <summary>link is the remote port over TCP (protocol 0), else the serial port name.</summary>
+    public static cfg_data settings(string log_dir, int protocol, string pdu, string link)
     {
         var cfg = new cfg_data();
         cfg.modbus_data.Protocol = protocol;
         cfg.modbus_data.RemoteIP = "127.0.0.1";
+        cfg.modbus_data.RemotePort = link;
+        cfg.modbus_data.PortName = link;
         cfg.modbus_data.BaudRate = "9600";
         cfg.modbus_data.Parity = "NONE";
         cfg.modbus_data.DataBits = "8";
