@@ -174,6 +174,7 @@ namespace myLibrary.yProtocol
         private callback_log_data log;
         private SerialPort port;
         private List<byte> rx = new List<byte>();
+        private byte[] read_buf = new byte[512];
 
         /// <summary>protocol 1 is Modbus RTU, 2 is Modbus ASCII. The strings are those of the
         /// settings: baud rate, parity NONE/EVEN/ODD/SPACE/MARK, data bits, stop bits.</summary>
@@ -245,12 +246,11 @@ namespace myLibrary.yProtocol
             SerialPort p = port;
             if (p == null || !p.IsOpen)
                 return -1;
-            byte[] buf = new byte[512];
             try
             {
-                int n = p.Read(buf, 0, buf.Length);
+                int n = p.Read(read_buf, 0, read_buf.Length);
                 for (int i = 0; i < n; i++)
-                    rx.Add(buf[i]);
+                    rx.Add(read_buf[i]);
             }
             catch (TimeoutException)
             {
