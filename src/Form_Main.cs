@@ -88,10 +88,10 @@ namespace ModbusMasterSimulation
             InitializeComponent();
             handle_update_ui = new callback_update_UI(func_update_UI);
             // Startup runs off the UI thread so the constructor can return and the form can be
-            // shown. The dialogs are still opened on the UI thread, because SYS_INIT is marshalled
-            // through generic_update_UI.
+            // shown. It starts once the form loads, when its handle exists, so the dialogs are
+            // opened on the UI thread, because SYS_INIT is marshalled through generic_update_UI.
             db_operate_thread = new System.Threading.Thread(system_init);
-            db_operate_thread.Start();
+            this.Load += delegate { db_operate_thread.Start(); };
         }
 
         /// <summary>
@@ -414,13 +414,15 @@ namespace ModbusMasterSimulation
             try
             {
                 // When running, the running threads are stopped and the log files closed before
-                // closing. If the user declines the prompt, the handler returns without setting
-                // e.Cancel, so the form still closes.
+                // closing. If the user declines the prompt, closing is cancelled.
                 if (thread_mgr.run_flag == true)
                 {
                     myMsgBox.show_msg("Process is running, stop now?");
                     if (myMsgBox.ShowDialog() != DialogResult.OK)
+                    {
+                        e.Cancel = true;
                         return;
+                    }
 
                     thread_mgr.mthread_stop();
                     update_timer.Enabled = false;

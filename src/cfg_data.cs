@@ -344,7 +344,7 @@ namespace ModbusMasterSimulation
                 }
                 else if (tips_str.Equals("[SerialRecvTmout]:"))
                 {
-                    this.modbus_data.SerialRecvTmout = Convert.ToInt16(data_str);
+                    this.modbus_data.SerialRecvTmout = Convert.ToInt32(data_str);
                 }
 
                 return true;
@@ -362,9 +362,8 @@ namespace ModbusMasterSimulation
 
             try
             {
-                // Written as ASCII but read back as UTF-8; non-ASCII characters in paths or port
-                // names won't survive a save and reload.
-                wtobj = new txt_write(this._cfg_filename, false, "ASCII");
+                // Written as UTF-8, the encoding get_cfg reads it with.
+                wtobj = new txt_write(this._cfg_filename, false, "UTF-8");
 
                 str = "[Modbus Protocol]:";
                 if (modbus_data.Protocol == 0)
@@ -403,8 +402,9 @@ namespace ModbusMasterSimulation
                 wtobj.write_line(str);
 
                 // The PDU block is written as a marker, the command lines, then the end marker,
-                // which is the form read_callback expects when it gathers lines.
-                str = "[PDU]:" + "\r\n" + modbus_data.PDU_Command + "\r\n" + "[PDU@@]";
+                // which is the form read_callback expects when it gathers lines. The line break
+                // read_callback adds after the last line is dropped, so a reload doesn't grow it.
+                str = "[PDU]:" + "\r\n" + modbus_data.PDU_Command.TrimEnd('\r', '\n') + "\r\n" + "[PDU@@]";
                 wtobj.write_line(str);
 
                 str = "[StartAddr]:" + modbus_data.MB_StartAddr.ToString("X2");

@@ -148,8 +148,14 @@ namespace ModbusMasterSimulation
                                 }
                                 // Serial is half-duplex, so the thread waits for the receiver to
                                 // signal a reply or for SerialRecvTmout to run out before polling
-                                // the next slave. A timeout leaves the entry in the pending list.
-                                thread_manager.serial_mb_wait.WaitOne(cfg_settings.modbus_data.SerialRecvTmout);
+                                // the next slave. A timeout drops the entry from the pending list.
+                                if (!thread_manager.serial_mb_wait.WaitOne(cfg_settings.modbus_data.SerialRecvTmout))
+                                {
+                                    lock (thread_manager.locker_send)
+                                    {
+                                        thread_manager.array_send_byte_buf.Remove(tmp_buf);
+                                    }
+                                }
                                 Console.Write("Wake from wait\r\n");
                             }
                         }

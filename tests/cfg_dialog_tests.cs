@@ -28,11 +28,13 @@ public class cfg_dialog_tests
             Assert.True(cfg.modbus_data.NagleDisable);
 
             cfg.modbus_data.Protocol = 2;
-            cfg.modbus_data.PDU_Command = "0F 0000 0008\r\n01 00FF";
+            cfg.modbus_data.PDU_Command = "0F 0000 0008\r\n01 00FF\r\n";
             cfg.modbus_data.MB_StartAddr = 0x1F;
             cfg.modbus_data.MB_Addr_Qty = 0x100;
             cfg.Send_Type = 0;
             cfg.RepeatCnt = 40000;
+            cfg.IntervalTime = 50000;
+            cfg.modbus_data.SerialRecvTmout = 40000;
             cfg.modbus_data.NagleDisable = false;
             cfg.save_cfg();
             Assert.Contains("[StartAddr]:1F", File.ReadAllText(dir.file("app_cfg.txt")));
@@ -44,6 +46,8 @@ public class cfg_dialog_tests
             Assert.Equal(0x100, again.modbus_data.MB_Addr_Qty);
             Assert.Equal(0, again.Send_Type);
             Assert.Equal(40000, again.RepeatCnt);
+            Assert.Equal(50000, again.IntervalTime);
+            Assert.Equal(40000, again.modbus_data.SerialRecvTmout);
             Assert.False(again.modbus_data.NagleDisable);
         }
     }
@@ -66,9 +70,12 @@ public class cfg_dialog_tests
     {
         using (var dir = new work_dir())
         {
-            Form_Main main = ui.run(() => { var f = new Form_Main(); f.Show(); return f; });
+            Form_Main main = ui.run(() => new Form_Main());
+            System.Threading.Thread.Sleep(1000);
+            ui.run(() => main.Show());
             Dlg_MasterCfg dlg = ui.find<Dlg_MasterCfg>();
             Assert.NotNull(dlg);
+            Assert.False(ui.run(() => dlg.InvokeRequired), "the dialog was not made on the UI thread");
             Assert.Equal("Modbus Master Configure", (string)dlg.Invoke((System.Func<string>)(() => dlg.Text)));
             Assert.True(ui.wait_for(() => ui.text_of(dlg, "txt_cmd") != ""));
             Assert.Equal("01 0000 0008", ui.text_of(dlg, "txt_cmd").Trim());
@@ -128,7 +135,7 @@ public class cfg_dialog_tests
             ui.set(dlg, "txt_repeat_cnt", "40000");
             ui.set(dlg, "txt_itv", "");
             Assert.Equal("Interval Time should be 1 ~ 65535\r\n", ui.click_for_msg(dlg, "btn_start"));
-            ui.set(dlg, "txt_itv", "250");
+            ui.set(dlg, "txt_itv", "50000");
             ui.set(dlg, "txtBox_dir", dir.file("missing"));
             Assert.Equal("Log Files Directory not exists\r\n", ui.click_for_msg(dlg, "btn_start"));
             ui.set(dlg, "txtBox_dir", dir.path);
@@ -140,7 +147,7 @@ public class cfg_dialog_tests
             cfg_data saved = loaded();
             Assert.Equal(0, saved.Send_Type);
             Assert.Equal(40000, saved.RepeatCnt);
-            Assert.Equal(250, saved.IntervalTime);
+            Assert.Equal(50000, saved.IntervalTime);
             Assert.Equal(dir.path, saved.LogDir);
             Assert.Equal(1, saved.LogContent);
         }

@@ -40,6 +40,11 @@ public class main_window_tests
             Assert.Equal("Please wait a moment\r\nand then try again.", ui.answer_msg());
             main.EndInvoke(start);
 
+            var close = main.BeginInvoke((Action)main.Close);
+            Assert.Equal("Process is running, stop now?", ui.answer_msg(DialogResult.Cancel));
+            main.EndInvoke(close);
+            Assert.False(main.IsDisposed, "declining the prompt still closed the window");
+
             Assert.Equal("Process is running, stop now?", ui.click_for_msg(main, "btn_stop"));
             var btn_start = main.Controls.Find("btn_start", true)[0];
             Assert.True(ui.wait_for(() => (bool)main.Invoke((Func<bool>)(() => btn_start.Enabled))));

@@ -35,6 +35,7 @@ public class serial_poll_tests
         using (var far = new SerialPort(s.slave_end, 9600))
         {
             far.Open();
+            thread_manager.array_send_byte_buf.Clear();
             cfg_data cfg = poll_run.settings(dir.path, protocol, "01 0000 0008", s.port_name);
             cfg.modbus_data.MB_Addr_Qty = 2;
             cfg.Send_Type = (int)cfg_data.SEND_MODE.SEND_REPEAT;
@@ -53,6 +54,7 @@ public class serial_poll_tests
             run.stop();
             Assert.Equal(0, run.received.mb_arg[0].recv_qty);
             Assert.Equal("01,01,05", run.received.mb_arg[1].resp_data);
+            Assert.Empty(thread_manager.array_send_byte_buf);
         }
     }
 

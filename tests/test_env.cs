@@ -92,6 +92,7 @@ static class ui
         var btn = (Button)form.Controls.Find(button, true)[0];
         IAsyncResult done = form.BeginInvoke((Action)(() => btn.PerformClick()));
         string text = answer_msg(answer, timeout_ms);
+        Assert.True(done.AsyncWaitHandle.WaitOne(15000), button + " still waits on a message");
         form.EndInvoke(done);
         return text;
     }
